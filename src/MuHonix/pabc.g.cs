@@ -1,0 +1,24 @@
+using System;
+
+namespace MuHonix {
+  
+  public class Program
+  {
+      [STAThread]
+      public static void Main()
+      {
+         __InitModule__();
+      }
+      
+      private static void __InitModule__()
+      {
+          MuHonix.EnsureInitialized();
+          MuHonix.InitializeDefaults();
+          MuHonix.RunGame();
+          GraphABC_implementation______.GraphABC_implementation______.ej();
+          PABCSystem_implementation______.PABCSystem_implementation______.dv();
+          
+      }
+  }
+
+}
