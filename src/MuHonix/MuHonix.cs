@@ -298,7 +298,7 @@ namespace MuHonix
                     break;
             }
             GraphABC.GraphABC.SetFontColor(Color.Blue);
-            GraphABC.GraphABC.TextOut((1200 - GraphABC.GraphABC.TextWidth(message)) / 2, 300, message);
+            GraphABC.GraphABC.TextOut((Width - GraphABC.GraphABC.TextWidth(message)) / 2, 300, message);
             System.Threading.Thread.Sleep(MuHonix.QuoteDelay);
         }
 
