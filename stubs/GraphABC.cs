@@ -232,12 +232,12 @@ namespace GraphABC_implementation______
 {
     public static class GraphABC_implementation______
     {
-        public static void ei()
+        public static void __InitModule__()
         {
             GraphABC.GraphABC.Open();
         }
 
-        public static void ej()
+        public static void __FinalizeModule__()
         {
             GraphABC.GraphABC.Close();
         }
@@ -248,7 +248,7 @@ namespace GraphABCHelper_implementation______
 {
     public static class GraphABCHelper_implementation______
     {
-        public static void ef()
+        public static void __InitModule__()
         {
         }
     }

@@ -65,11 +65,11 @@ namespace PABCSystem_implementation______
 {
     public static class PABCSystem_implementation______
     {
-        public static void du()
+        public static void __InitModule__()
         {
         }
 
-        public static void dv()
+        public static void __FinalizeModule__()
         {
         }
     }
@@ -79,7 +79,7 @@ namespace PABCExtensions_implementation______
 {
     public static class PABCExtensions_implementation______
     {
-        public static void dz()
+        public static void __InitModule__()
         {
         }
     }

@@ -710,10 +710,10 @@ namespace MuHonix
                 PABCSystem.PABCSystem.IsConsoleApplication = false;
                 PABCSystem.PABCSystem.__CONFIG__.Add("locale", "ru");
                 PABCSystem.PABCSystem.__CONFIG__.Add("full_locale", "ru-RU");
-                PABCSystem_implementation______.PABCSystem_implementation______.du();
-                PABCExtensions_implementation______.PABCExtensions_implementation______.dz();
-                GraphABCHelper_implementation______.GraphABCHelper_implementation______.ef();
-                GraphABC_implementation______.GraphABC_implementation______.ei();
+                PABCSystem_implementation______.PABCSystem_implementation______.__InitModule__();
+                PABCExtensions_implementation______.PABCExtensions_implementation______.__InitModule__();
+                GraphABCHelper_implementation______.GraphABCHelper_implementation______.__InitModule__();
+                GraphABC_implementation______.GraphABC_implementation______.__InitModule__();
             }
         }
 

@@ -15,8 +15,8 @@ namespace MuHonix {
           MuHonix.EnsureInitialized();
           MuHonix.InitializeDefaults();
           MuHonix.RunGame();
-          GraphABC_implementation______.GraphABC_implementation______.ej();
-          PABCSystem_implementation______.PABCSystem_implementation______.dv();
+          GraphABC_implementation______.GraphABC_implementation______.__FinalizeModule__();
+          PABCSystem_implementation______.PABCSystem_implementation______.__FinalizeModule__();
           
       }
   }
