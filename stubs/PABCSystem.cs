@@ -24,7 +24,7 @@ namespace PABCSystem
             return Generator.Next(n);
         }
 
-        public static string dp(string s, int n)
+        public static string Concat(string s, int n)
         {
             return s + n;
         }

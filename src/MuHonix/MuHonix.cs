@@ -407,7 +407,7 @@ namespace MuHonix
                 bool FlyMet = false;
                 GraphABC.GraphABC.SetBrushColor(StatsColor);
                 GraphABC.GraphABC.SetFontColor(TextColor);
-                MessageString = PABCSystem.PABCSystem.dp("Время игры: ", (FlyDelay * TimeCount / 1000)) + " ";
+                MessageString = PABCSystem.PABCSystem.Concat("Время игры: ", (FlyDelay * TimeCount / 1000)) + " ";
                 GraphABC.GraphABC.TextOut(Width / 4 * 0, Height - 64, MessageString);
                 // цикл по мухам
                 for (FlyNumber = 1; FlyNumber <= FlyCount; FlyNumber += 1)
@@ -572,7 +572,7 @@ namespace MuHonix
                         {
                             SpiderLives -= 1;
                             if (SpiderLives < 0) SpiderLives = 0;
-                            LivesString = PABCSystem.PABCSystem.dp("", SpiderLives) + " ";
+                            LivesString = PABCSystem.PABCSystem.Concat("", SpiderLives) + " ";
                             GraphABC.GraphABC.SetBrushColor(StatsColor);
                             GraphABC.GraphABC.SetFontColor(TextColor);
                             GraphABC.GraphABC.TextOut(Width / 4 * 1 + GraphABC.GraphABC.TextWidth(LivesString) / 2, Height - 64, LivesString);
@@ -628,7 +628,7 @@ namespace MuHonix
                 GraphABC.GraphABC.SetBrushColor(StatsColor);
                 GraphABC.GraphABC.SetFontColor(TextColor);
                 LevelPercent = RegionPercent * FlyDelay / ((CellsHeight - 2) * (CellsWidth - 2));
-                MessageString = PABCSystem.PABCSystem.dp("", LevelPercent) + "% ";
+                MessageString = PABCSystem.PABCSystem.Concat("", LevelPercent) + "% ";
                 GraphABC.GraphABC.TextOut(Width / 4 * 2 + GraphABC.GraphABC.TextWidth("Заполнено: 100%") / 2, Height - 64, MessageString);
                 if (LevelPercent >= MaxPercent) LevelComplete = true;
                 System.Threading.Thread.Sleep(FlyDelay);
@@ -676,9 +676,9 @@ namespace MuHonix
                 MuHonix.DrawField();
                 GraphABC.GraphABC.SetBrushColor(StatsColor);
                 GraphABC.GraphABC.SetFontColor(TextColor);
-                LivesString = PABCSystem.PABCSystem.dp("", MaxLives) + " ";
+                LivesString = PABCSystem.PABCSystem.Concat("", MaxLives) + " ";
                 GraphABC.GraphABC.TextOut(Width / 4 * 1 + GraphABC.GraphABC.TextWidth(LivesString) / 2, Height - 64, LivesString);
-                LivesString = PABCSystem.PABCSystem.dp("", MuHonix.LevelNumber) + " ";
+                LivesString = PABCSystem.PABCSystem.Concat("", MuHonix.LevelNumber) + " ";
                 GraphABC.GraphABC.TextOut(Width / 4 * 4 - GraphABC.GraphABC.TextWidth(LivesString), Height - 64, LivesString);
                 MuHonix.SpiderLives = 3;
                 MuHonix.PressedKey = PABCSystem.PABCSystem.Chr(0);
