@@ -127,28 +127,28 @@ namespace MuHonix
                 case 'a':
                 case 'Ф':
                 case 'ф':
-                    SpiderDir = 1;
+                    SpiderDir = West;
                     SpiderIsInMotion = true;
                     break;
                 case 'D':
                 case 'd':
                 case 'В':
                 case 'в':
-                    SpiderDir = 3;
+                    SpiderDir = East;
                     SpiderIsInMotion = true;
                     break;
                 case 'W':
                 case 'w':
                 case 'Ц':
                 case 'ц':
-                    SpiderDir = 0;
+                    SpiderDir = North;
                     SpiderIsInMotion = true;
                     break;
                 case 'S':
                 case 's':
                 case 'Ы':
                 case 'ы':
-                    SpiderDir = 2;
+                    SpiderDir = South;
                     SpiderIsInMotion = true;
                     break;
             }
@@ -414,19 +414,19 @@ namespace MuHonix
                 {
                     switch (FliesDir.NullBasedArray[FlyNumber - 1])
                     {
-                        case 0:
+                        case NorthEast:
                             DirX = 1;
                             DirY = -1;
                             break;
-                        case 1:
+                        case NorthWest:
                             DirX = -1;
                             DirY = -1;
                             break;
-                        case 2:
+                        case SouthWest:
                             DirX = -1;
                             DirY = 1;
                             break;
-                        case 3:
+                        case SouthEast:
                             DirX = 1;
                             DirY = 1;
                             break;
@@ -478,17 +478,17 @@ namespace MuHonix
                         {
                             switch (FliesDir.NullBasedArray[FlyNumber - 1])
                             {
-                                case 0: // ne
-                                    FliesDir.NullBasedArray[FlyNumber - 1] = 1; // nw
+                                case NorthEast:
+                                    FliesDir.NullBasedArray[FlyNumber - 1] = NorthWest;
                                     break;
-                                case 1: // nw
-                                    FliesDir.NullBasedArray[FlyNumber - 1] = 0; // ne
+                                case NorthWest:
+                                    FliesDir.NullBasedArray[FlyNumber - 1] = NorthEast;
                                     break;
-                                case 2: // sw
-                                    FliesDir.NullBasedArray[FlyNumber - 1] = 3; // se
+                                case SouthWest:
+                                    FliesDir.NullBasedArray[FlyNumber - 1] = SouthEast;
                                     break;
-                                case 3: // se
-                                    FliesDir.NullBasedArray[FlyNumber - 1] = 2; // sw
+                                case SouthEast:
+                                    FliesDir.NullBasedArray[FlyNumber - 1] = SouthWest;
                                     break;
                             }
                         }
@@ -496,17 +496,17 @@ namespace MuHonix
                         {
                             switch (FliesDir.NullBasedArray[FlyNumber - 1])
                             {
-                                case 0: // ne
-                                    FliesDir.NullBasedArray[FlyNumber - 1] = 3; // se
+                                case NorthEast:
+                                    FliesDir.NullBasedArray[FlyNumber - 1] = SouthEast;
                                     break;
-                                case 1: // nw
-                                    FliesDir.NullBasedArray[FlyNumber - 1] = 2; // sw
+                                case NorthWest:
+                                    FliesDir.NullBasedArray[FlyNumber - 1] = SouthWest;
                                     break;
-                                case 2: // sw
-                                    FliesDir.NullBasedArray[FlyNumber - 1] = 1; // nw
+                                case SouthWest:
+                                    FliesDir.NullBasedArray[FlyNumber - 1] = NorthWest;
                                     break;
-                                case 3: // se
-                                    FliesDir.NullBasedArray[FlyNumber - 1] = 0; // ne
+                                case SouthEast:
+                                    FliesDir.NullBasedArray[FlyNumber - 1] = NorthEast;
                                     break;
                             }
                         }
@@ -529,19 +529,19 @@ namespace MuHonix
                 {
                     switch (SpiderDir)
                     {
-                        case 0:
+                        case North:
                             DirX = 0;
                             DirY = -1;
                             break;
-                        case 2:
+                        case South:
                             DirX = 0;
                             DirY = 1;
                             break;
-                        case 1:
+                        case West:
                             DirX = -1;
                             DirY = 0;
                             break;
-                        case 3:
+                        case East:
                             DirX = 1;
                             DirY = 0;
                             break;
