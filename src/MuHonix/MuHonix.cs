@@ -343,7 +343,7 @@ namespace MuHonix
                 // цикл по столбцам
                 for (i = 0; i <= CellsWidth - 1; i += 1)
                 {
-                    if (Field[i, j] == 1)
+                    if (Field[i, j] == OldWebCell)
                         GraphABC.GraphABC.SetBrushColor(Color.White);
                     else
                         GraphABC.GraphABC.SetBrushColor(Color.Peru);
@@ -440,7 +440,7 @@ namespace MuHonix
                     GraphABC.GraphABC.SetBrushColor(GameColor);
                     GraphABC.GraphABC.SetPenColor(GameColor);
                     GraphABC.GraphABC.Rectangle(FliesX.NullBasedArray[FlyNumber - 1] * Cell + 1, FliesY.NullBasedArray[FlyNumber - 1] * Cell + 1, FliesX.NullBasedArray[FlyNumber - 1] * Cell + Cell - 1, FliesY.NullBasedArray[FlyNumber - 1] * Cell + Cell - 2);
-                    if (Field[NewX, NewY] == 2 || SpiderX == FliesX.NullBasedArray[FlyNumber - 1] && SpiderY == FliesY.NullBasedArray[FlyNumber - 1])
+                    if (Field[NewX, NewY] == NewWebCell || SpiderX == FliesX.NullBasedArray[FlyNumber - 1] && SpiderY == FliesY.NullBasedArray[FlyNumber - 1])
                     {
                         FlyMet = true;
                         if (SpiderX == FliesX.NullBasedArray[FlyNumber - 1] && SpiderY == FliesY.NullBasedArray[FlyNumber - 1])
@@ -467,14 +467,14 @@ namespace MuHonix
                         System.Threading.Thread.Sleep(500);
                         GraphABC.GraphABC.LoadWindow(ScreenShot);
                     }
-                    if (Field[NewX, NewY] != 1)
+                    if (Field[NewX, NewY] != OldWebCell)
                     {
                         FliesX.NullBasedArray[FlyNumber - 1] = NewX;
                         FliesY.NullBasedArray[FlyNumber - 1] = NewY;
                     }
                     else
                     {
-                        if (Field[FliesX.NullBasedArray[FlyNumber - 1], FliesY.NullBasedArray[FlyNumber - 1] + DirY] == 0)
+                        if (Field[FliesX.NullBasedArray[FlyNumber - 1], FliesY.NullBasedArray[FlyNumber - 1] + DirY] == FreeCell)
                         {
                             switch (FliesDir.NullBasedArray[FlyNumber - 1])
                             {
@@ -510,7 +510,7 @@ namespace MuHonix
                                     break;
                             }
                         }
-                        if (Field[FliesX.NullBasedArray[FlyNumber - 1] + DirX, FliesY.NullBasedArray[FlyNumber - 1] + DirY] == 1 && Field[FliesX.NullBasedArray[FlyNumber - 1] - DirX, FliesY.NullBasedArray[FlyNumber - 1] - DirY] == 1 && Field[FliesX.NullBasedArray[FlyNumber - 1] - DirX, FliesY.NullBasedArray[FlyNumber - 1] + DirY] == 1 && Field[FliesX.NullBasedArray[FlyNumber - 1] + DirX, FliesY.NullBasedArray[FlyNumber - 1] - DirY] == 1 && !FliesStuck.NullBasedArray[FlyNumber - 1])
+                        if (Field[FliesX.NullBasedArray[FlyNumber - 1] + DirX, FliesY.NullBasedArray[FlyNumber - 1] + DirY] == OldWebCell && Field[FliesX.NullBasedArray[FlyNumber - 1] - DirX, FliesY.NullBasedArray[FlyNumber - 1] - DirY] == OldWebCell && Field[FliesX.NullBasedArray[FlyNumber - 1] - DirX, FliesY.NullBasedArray[FlyNumber - 1] + DirY] == OldWebCell && Field[FliesX.NullBasedArray[FlyNumber - 1] + DirX, FliesY.NullBasedArray[FlyNumber - 1] - DirY] == OldWebCell && !FliesStuck.NullBasedArray[FlyNumber - 1])
                         {
                             FliesStuck.NullBasedArray[FlyNumber - 1] = true;
                             Image = new Picture("FlyIsCaught.png");
@@ -553,13 +553,13 @@ namespace MuHonix
                     if (!(NewX < CellsWidth)) NewX = CellsWidth - 1;
                     if (!(NewY < CellsHeight)) NewY = CellsHeight - 1;
                     GraphABC.GraphABC.SetPenColor(Color.Peru);
-                    if (Field[SpiderX, SpiderY] == 0 && !FlyMet)
+                    if (Field[SpiderX, SpiderY] == FreeCell && !FlyMet)
                     {
-                        Field[SpiderX, SpiderY] = 2;
+                        Field[SpiderX, SpiderY] = NewWebCell;
                         GraphABC.GraphABC.SetBrushColor(Color.BurlyWood);
                         GraphABC.GraphABC.Rectangle(SpiderX * Cell, SpiderY * Cell, (SpiderX + 1) * Cell - 1, (SpiderY + 1) * Cell - 1);
 
-                        if (Field[SpiderX, SpiderY] == 2 && Field[NewX, NewY] == 1)
+                        if (Field[SpiderX, SpiderY] == NewWebCell && Field[NewX, NewY] == OldWebCell)
                         {
                         FloodRegion();
                         }
@@ -568,7 +568,7 @@ namespace MuHonix
                     }
                     else
                     {
-                        if (Field[SpiderX, SpiderY] == 2 || FlyMet == true)
+                        if (Field[SpiderX, SpiderY] == NewWebCell || FlyMet == true)
                         {
                             SpiderLives -= 1;
                             if (SpiderLives < 0) SpiderLives = 0;
@@ -580,7 +580,7 @@ namespace MuHonix
                             SpiderIsInMotion = false;
                             NewX = SafeX;
                             NewY = SafeY;
-                            if (Field[SpiderX, SpiderY] == 2)
+                            if (Field[SpiderX, SpiderY] == NewWebCell)
                             {
                                 GraphABC.GraphABC.SaveWindow(ScreenShot);
                                 Image = new Picture("SpiderSuicide.png");
@@ -594,7 +594,7 @@ namespace MuHonix
                             {
                                 for (i = 1; i <= CellsWidth - 1; i += 1)
                                 {
-                                    if (Field[i, j] == 2)
+                                    if (Field[i, j] == NewWebCell)
                                     {
                                         Field[i, j] = FreeCell;
                                         GraphABC.GraphABC.SetBrushColor(Color.Peru);
@@ -622,7 +622,7 @@ namespace MuHonix
                 {
                     for (i = 1; i <= CellsWidth - 2; i += 1)
                     {
-                        if (Field[i, j] == 1) RegionPercent += 1;
+                        if (Field[i, j] == OldWebCell) RegionPercent += 1;
                     }
                 }
                 GraphABC.GraphABC.SetBrushColor(StatsColor);
@@ -680,7 +680,7 @@ namespace MuHonix
                 GraphABC.GraphABC.TextOut(Width / 4 * 1 + GraphABC.GraphABC.TextWidth(LivesString) / 2, Height - 64, LivesString);
                 LivesString = PABCSystem.PABCSystem.Concat("", MuHonix.LevelNumber) + " ";
                 GraphABC.GraphABC.TextOut(Width / 4 * 4 - GraphABC.GraphABC.TextWidth(LivesString), Height - 64, LivesString);
-                MuHonix.SpiderLives = 3;
+                MuHonix.SpiderLives = MaxLives;
                 MuHonix.PressedKey = PABCSystem.PABCSystem.Chr(0);
                 MainCycle();
                 if (LevelComplete == true)
