@@ -627,7 +627,7 @@ namespace MuHonix
                 }
                 GraphABC.GraphABC.SetBrushColor(StatsColor);
                 GraphABC.GraphABC.SetFontColor(TextColor);
-                LevelPercent = RegionPercent * FlyDelay / ((CellsHeight - 2) * (CellsWidth - 2));
+                LevelPercent = RegionPercent * 100 / ((CellsHeight - 2) * (CellsWidth - 2));
                 MessageString = PABCSystem.PABCSystem.Concat("", LevelPercent) + "% ";
                 GraphABC.GraphABC.TextOut(Width / 4 * 2 + GraphABC.GraphABC.TextWidth("Заполнено: 100%") / 2, Height - 64, MessageString);
                 if (LevelPercent >= MaxPercent) LevelComplete = true;
@@ -645,7 +645,7 @@ namespace MuHonix
                 GraphABC.GraphABC.SetFontColor(Color.Red);
                 MessageString = " Игра закончена! ";
             }
-            GraphABC.GraphABC.TextOut(Width / 2 - FlyDelay, Height / 2 - Cell, MessageString);
+            GraphABC.GraphABC.TextOut(Width / 2 - 100, Height / 2 - Cell, MessageString);
             System.Threading.Thread.Sleep(LevelDelay);
         }
 
@@ -696,7 +696,7 @@ namespace MuHonix
                 MuHonix.Image = new Picture("EndGame.png");
                 MuHonix.Image.Draw((Width - MuHonix.Image.Width) / 2, (CellsHeight * MuHonix.Cell - MuHonix.Image.Height) / 2);
                 GraphABC.GraphABC.SetFontColor(Color.Black);
-                GraphABC.GraphABC.TextOut(200, FlyDelay, "Я наелся!");
+                GraphABC.GraphABC.TextOut(200, 100, "Я наелся!");
             }
             PABCSystem.PABCSystem.DeleteFile(ScreenShot);
             System.Threading.Thread.Sleep(4000);
