@@ -117,7 +117,7 @@ namespace MuHonix
         /// <summary>
         /// Клавиши для управления паучком.
         /// </summary>
-        /// <param name="Key"></param> Право / Лево, верх / низ
+        /// <param name="Key">Право / Лево, верх / низ</param>
         public static void KeyDown(char Key)
         {
             PressedKey = Key;
@@ -174,7 +174,6 @@ namespace MuHonix
                     {
                         Field[i, j] = OldWebCell;
                     }
-                    else continue;
                 }
             }
             // цикл по мухам
@@ -228,7 +227,6 @@ namespace MuHonix
                     {
                         Field[i, j] = OldWebCell;
                     }
-                    else continue;
                 }
             }
 
@@ -407,7 +405,7 @@ namespace MuHonix
                 bool FlyMet = false;
                 GraphABC.GraphABC.SetBrushColor(StatsColor);
                 GraphABC.GraphABC.SetFontColor(TextColor);
-                MessageString = PABCSystem.PABCSystem.Concat("Время игры: ", (FlyDelay * TimeCount / 1000)) + " ";
+                MessageString = PABCSystem.PABCSystem.Concat("Время игры: ", FlyDelay * TimeCount / 1000) + " ";
                 GraphABC.GraphABC.TextOut(Width / 4 * 0, Height - 64, MessageString);
                 // цикл по мухам
                 for (FlyNumber = 1; FlyNumber <= FlyCount; FlyNumber += 1)
@@ -447,7 +445,7 @@ namespace MuHonix
                             Image = new Picture("FlySlapsSpiderOnFace.png");
                         else
                         {
-                            switch ((PABCSystem.PABCSystem.Random(3)))
+                            switch (PABCSystem.PABCSystem.Random(3))
                             {
                                 case 0:
                                     Image = new Picture("WhyAreYouDoingSo.png");
@@ -458,7 +456,7 @@ namespace MuHonix
                                 case 2:
                                     Image = new Picture("SpiderManiac.png");
                                     break;
-                            };
+                            }
                         }
                         GraphABC.GraphABC.SaveWindow(ScreenShot);
                         Image.Draw((Width - Image.Width) / 2, (CellsHeight * Cell - Image.Height) / 2);
@@ -726,10 +724,10 @@ namespace MuHonix
             TextColor = Color.Yellow;
             NewWebColor = Color.BurlyWood;
             OldWebColor = Color.White;
-            if ((FliesDir == null)) FliesDir = new FlyDirectionArray();
-            if ((FliesX == null)) FliesX = new FlyXArray();
-            if ((FliesY == null)) FliesY = new FlyYArray();
-            if ((FliesStuck == null)) FliesStuck = new FlyStuckArray();
+            if (FliesDir == null) FliesDir = new FlyDirectionArray();
+            if (FliesX == null) FliesX = new FlyXArray();
+            if (FliesY == null) FliesY = new FlyYArray();
+            if (FliesStuck == null) FliesStuck = new FlyStuckArray();
             LivesString = "";
             MusicFile = "";
         }
